@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class CardPanel : MonoBehaviour
+{
+    public virtual void Enable()
+    {
+        gameObject.SetActive(true);
+    }
+    
+    public virtual void Disable()
+    {
+        gameObject.SetActive(false);
+    }
+}

@@ -1,0 +1,20 @@
+/*
+ * Asset data for a readme: icon, title, a layout-loaded flag, and sections with heading, text,
+ * link text and url.
+ */
+using UnityEngine;
+using UnityEngine.UIElements;
+
+public class Readme : ScriptableObject
+{
+    public Texture2D icon;
+    public string title;
+    public Section[] sections;
+    public bool loadedLayout;
+
+    [System.Serializable]
+    public class Section
+    {
+        public string heading, text, linkText, url;
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class UtilityPanel : CardPanel
+{
+    public override void Enable()
+    {
+        base.Enable();
+    }
+}

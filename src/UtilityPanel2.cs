@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class UtilityPanel2 : MarketCardPanel2
+{
+    
+}
