@@ -3,7 +3,6 @@ using FishNet.Managing;
 using FishNet.Managing.Scened;
 using FishNet.Object;
 using FishNet.Object.Synchronizing;
-using FishNet.Transporting;
 using System;
 using System.Collections;
 using System.Collections.Generic;

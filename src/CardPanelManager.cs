@@ -2,14 +2,10 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using FishNet;
-using FishNet.Managing.Timing;
 using FishNet.Object;
 using FishNet.Object.Synchronizing;
-using FishNet.Transporting;
 using FishNet.Connection;
-using FishNet.Object.Prediction;
 using FishNet.Managing.Scened;
-using NetworkedLocal;
 using TMPro;
 
 public class CardPanelManager : MonoBehaviour

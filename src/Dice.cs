@@ -1,4 +1,3 @@
-using FishNet.Component.Transforming;
 using FishNet.Object;
 using UnityEngine;
 

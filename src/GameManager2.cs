@@ -1,6 +1,5 @@
 using FishNet;
 using FishNet.Connection;
-using FishNet.Managing.Object;
 using FishNet.Managing.Scened;
 using FishNet.Object;
 using FishNet.Object.Synchronizing;
@@ -13,7 +12,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Pixelplacement;
-using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 
 public class GameManager2 : NetworkBehaviour

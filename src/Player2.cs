@@ -10,7 +10,6 @@ using FishNet.Managing;
 using FishNet.Managing.Server;
 using FishNet.Object;
 using FishNet.Object.Synchronizing;
-using FishNet.Transporting;
 using UnityEngine;
 
 public class Player2 : NetworkBehaviour

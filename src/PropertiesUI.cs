@@ -3,14 +3,10 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using FishNet;
-using FishNet.Managing.Timing;
 using FishNet.Object;
 using FishNet.Object.Synchronizing;
-using FishNet.Transporting;
 using FishNet.Connection;
-using FishNet.Object.Prediction;
 using FishNet.Managing.Scened;
-using NetworkedLocal;
 using TMPro;
 
 public class PropertiesUI : MonoBehaviour

@@ -1,4 +1,3 @@
-using FishNet.Managing.Object;
 using FishNet.Managing.Scened;
 using FishNet.Object;
 using TMPro;

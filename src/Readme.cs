@@ -3,7 +3,6 @@
  * link text and url.
  */
 using UnityEngine;
-using UnityEngine.UIElements;
 
 public class Readme : ScriptableObject
 {

@@ -10,7 +10,6 @@
  */
 using System.Collections.Generic;
 using System.Linq;
-using Networked_Inventory.Runtime.Scripts;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
