@@ -64,6 +64,7 @@ public class ConsoleScript : MonoBehaviour
 
 	void Error(string msg)
 	{
+		Debug.LogError(msg);
 	}
 
 	public Action<List<string>> RollCmd;

@@ -41,6 +41,7 @@ public class MarketCardPanel2 : CardPanel2
         if (!isOwner || !hasSet)
         {
             SetOwnedJustLooking();
+            return;
         }
 
         SetOwned(hasSet);
@@ -88,7 +89,7 @@ public class MarketCardPanel2 : CardPanel2
         ownedObject.SetActive(false);
         unownedJustLookingObject.SetActive(false);
         ownedJustLookingObject.SetActive(true);
-        ownedJustLookingObject.GetComponentInChildren<TMP_Text>().text = "Owned by " + (GameManager2.GetCurrentPlayer().serverId.Value).ToString();
+        ownedJustLookingObject.GetComponentInChildren<TMP_Text>().text = "Owned by " + (property.ownerServerId.Value).ToString();
     }
 
     public virtual void SetUnownedJustLooking()

@@ -129,6 +129,7 @@ public class PropertiesUI : MonoBehaviour
     public void EnablePropertyCardFromTransform(int spot) {
         cardPanelManager.StartTurn(spot);
         _toggled = true;
+        mainUiObject.SetActive(true);
         if (toggleEnabledButton != null) {
             toggleEnabledButton.gameObject.SetActive(true);
         }

@@ -129,7 +129,7 @@ public class TestBootstrapNetworkManager : NetworkBehaviour
     [ObserversRpc]
     void FireOnGameStartedObservers()
     {
-        OnGameStarted?.Invoke();
+        BootstrapNetworkManager.OnGameStarted?.Invoke();
     }
 
     [ServerRpc(RequireOwnership = false)]

@@ -6,7 +6,9 @@ public class TradeManager : NetworkBehaviour
     public static void TradeOfferAccepted(Trading.TradeOffer offer)
 	{
 		offer.sendPlayer.money.Value += offer.WantMoney;
+		offer.receivePlayer.money.Value -= offer.WantMoney;
 		offer.receivePlayer.money.Value += offer.OfferMoney;
+		offer.sendPlayer.money.Value -= offer.OfferMoney;
 
 		foreach (var prop in offer.WantProperties)
 		{
