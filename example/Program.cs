@@ -159,16 +159,14 @@ static class Program
 
     static void Show()
     {
-        Transform board = GameManager2.PropertiesGameObjectsContainer?.transform;
         foreach (TMP_Text text in UnityEngine.Object.FindObjectsOfType<TMP_Text>())
-            if (text.text.Length > 0 && (board == null || !IsUnder(text.transform, board)))
+            if (text.text.Length > 0 && text.transform.parent?.GetComponent<Property>() == null)
                 Console.WriteLine(PathOf(text.transform) + ": " + text.text.TrimEnd('\n').Replace("\n", " | "));
+        Transform board = GameManager2.PropertiesGameObjectsContainer?.transform;
         foreach (Player2 player in UnityEngine.Object.FindObjectsOfType<Player2>())
             if (player.piece.Value != null && board != null)
                 Console.WriteLine("Piece of " + player.steamDisplayName.Value + ": " + SpotOf(player.piece.Value.transform.position, board));
     }
-
-    static bool IsUnder(Transform t, Transform ancestor) => t != null && (t == ancestor || IsUnder(t.parent, ancestor));
 
     static string SpotOf(Vector3 position, Transform board)
     {
