@@ -178,7 +178,7 @@ static class Program
     {
         string line = indent + t.name + (t.gameObject.activeSelf ? "" : " (inactive)");
         if (t.GetComponent<TMP_Text>() is TMP_Text text) line += ": " + text.text.TrimEnd('\n').Replace("\n", " | ");
-        if (t.GetComponent<Image>() is Image image) line += " " + image.color;
+        if (t.GetComponent<Graphic>() is Graphic graphic) line += " " + graphic.color;
         if (!(t is RectTransform)) line += " at " + t.position;
         Console.WriteLine(line);
         foreach (Transform child in t) ShowTree(child, indent + "  ");
