@@ -47,7 +47,7 @@ static class Game
     {
         var shows = new List<string>();
         string current = null;
-        foreach (string line in output.Split('\n'))
+        foreach (string line in output.TrimEnd('\n').Split('\n'))
         {
             if (line.StartsWith("> "))
             {
