@@ -10,7 +10,7 @@ namespace UnityEngine
         public static float deltaTime => EngineLoop.FrameTime;
     }
 
-    public enum KeyCode { None, X, LeftArrow, RightArrow, Tilde }
+    public enum KeyCode { X, LeftArrow, RightArrow, Tilde }
 
     public static class Input
     {
@@ -21,7 +21,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message?.ToString() ?? "Null");
-        public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
         public static void LogError(object message) => Console.WriteLine("Error: " + message);
         public static void LogException(Exception exception) => Console.WriteLine(exception.GetType().Name + ": " + exception.Message + Environment.NewLine + exception.StackTrace);
     }
@@ -39,7 +38,7 @@ namespace UnityEngine
         }
     }
 
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Force, VelocityChange }
 
     public class Rigidbody : Component
     {
@@ -47,7 +46,6 @@ namespace UnityEngine
 
         public Vector3 velocity;
         public Vector3 angularVelocity;
-        public float mass = 1f;
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) => velocity += Change(force, mode);
         public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) => angularVelocity += Change(torque, mode);
@@ -57,13 +55,7 @@ namespace UnityEngine
             AddTorque(Vector3.Cross(position - transform.position, force), mode);
         }
 
-        Vector3 Change(Vector3 amount, ForceMode mode) => mode switch
-        {
-            ForceMode.VelocityChange => amount,
-            ForceMode.Impulse => amount / mass,
-            ForceMode.Acceleration => amount * Time.deltaTime,
-            _ => amount * Time.deltaTime / mass,
-        };
+        static Vector3 Change(Vector3 amount, ForceMode mode) => mode == ForceMode.VelocityChange ? amount : amount * Time.deltaTime;
 
         /// <summary>Moves the body, slows it down and snaps it to rest when it is slow.</summary>
         internal void Step(float dt)

@@ -3,7 +3,7 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode { Single, Additive }
 
-    public class AsyncOperation { public bool isDone = true; }
+    public class AsyncOperation { }
 
     public static class SceneManager
     {
