@@ -11,8 +11,9 @@ public class JobTests
     [Fact]
     public void Lobby_lists_each_joining_seat()
     {
-        var shows = Shows(Play("join Alice\njoin Bob\nshow\n"));
-        Assert.Contains("Canvas/MainMenu/PlayerList: Alice | Bob", shows[0]);
+        string output = Play("join Alice\njoin Bob\nshow\n");
+        Assert.Contains("Canvas/MainMenu/PlayerList: Alice | Bob", Shows(output)[0]);
+        Assert.Equal(2, Regex.Matches(output, "^asdad$", RegexOptions.Multiline).Count);
     }
 
     [Fact]
