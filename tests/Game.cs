@@ -11,6 +11,11 @@ static class Game
     /// <summary>Two seats join the lobby and start; the game has begun and Alice is at the roll prompt.</summary>
     public const string Start = "join Alice\njoin Bob\nclick StartButton\nwait 7\n";
 
+    public const string Buy = "click BuyPropertyButton\nwait 0.1\n", EndTurn = "click EndTurnButton\nwait 3\n", BuyHouse = "click BuyHouseButton\nwait 0.1\n";
+
+    /// <summary>Alice owns both browns and stands on Brown1, her card open (she rolled snake eyes on the way).</summary>
+    public static readonly string BrownSet = Start + Roll(1) + Buy + EndTurn + Roll(7) + EndTurn + Roll(2) + Buy;
+
     static readonly string Example = FindExample();
 
     static string FindExample()

@@ -54,7 +54,7 @@ public class JobTests
     [Fact]
     public void Forced_rolls_by_key_and_console()
     {
-        string output = Play(Start + "key X\nwait 3\nclick EndTurnButton\nwait 3\nkey X\nwait 3\nclick BuyPropertyButton\nwait 0.1\nclick EndTurnButton\nwait 3\n" +
+        string output = Play(Start + "key X\nwait 3\nclick EndTurnButton\nwait 3\nkey X\nwait 3\n" + Buy + EndTurn +
             "key Tilde\ntype ConsoleInput forceRoll 1\ntype ConsoleInput jump 3\nkey Tilde\nwait 4\nshow\ntype ConsoleInput forceRoll 3\n");
         Assert.Contains("Got 2 Spots from dice!\n", output);
         Assert.Contains("Got 4 Spots from dice!\n", output);
@@ -75,8 +75,8 @@ public class JobTests
     [Fact]
     public void Taxes_charge_200_and_100()
     {
-        var shows = Shows(Play(Start + Roll(4) + "show\nclick EndTurnButton\nwait 3\n" + Roll(3) + "click EndTurnButton\nwait 3\n" + Roll(7) +
-            "click EndTurnButton\nwait 3\n" + Roll(31) + "show\n"));
+        var shows = Shows(Play(Start + Roll(4) + "show\n" + EndTurn + Roll(3) + EndTurn + Roll(7) +
+            EndTurn + Roll(31) + "show\n"));
         Assert.Contains("Plug Tax - Alice owes $200", shows[0]);
         Assert.Contains("PlayerCard1/PlayerMoneyText: $1300", shows[0]);
         Assert.Contains("UCO Luxury Tax - Alice owes $100", shows[1]);
@@ -86,8 +86,8 @@ public class JobTests
     [Fact]
     public void Landing_opens_the_card_of_what_can_be_bought()
     {
-        var shows = Shows(Play(Start + Roll(7) + "show\nclick EndTurnButton\nwait 3\n" + Roll(1) + "show\nclick BuyPropertyButton\nwait 0.1\nclick EndTurnButton\nwait 3\n" +
-            Roll(5) + "show\nclick BuyPropertyButton\nwait 0.1\nclick EndTurnButton\nwait 3\n" + Roll(4) + "show\n"));
+        var shows = Shows(Play(Start + Roll(7) + "show\n" + EndTurn + Roll(1) + "show\n" + Buy + EndTurn +
+            Roll(5) + "show\n" + Buy + EndTurn + Roll(4) + "show\n"));
         Assert.Contains("EndTurnButton/Text: End Turn", shows[0]);
         Assert.DoesNotContain("Panels/", shows[0]);
         Assert.Contains("ColorPanel/Name: Harvey Milk Blvd", shows[1]);
@@ -131,19 +131,15 @@ public class JobTests
     [Fact]
     public void Rent_is_paid_to_the_owner()
     {
-        var shows = Shows(Play(Start + Roll(1) + "click BuyPropertyButton\nwait 0.1\nclick EndTurnButton\nwait 3\n" + Roll(1) + "show\n"));
+        var shows = Shows(Play(Start + Roll(1) + Buy + EndTurn + Roll(1) + "show\n"));
         Assert.Contains("Popup(Clone)/Text: Bob Owes Alice 2", shows[0]);
         Assert.Contains("PlayerCard1/PlayerMoneyText: $1442", shows[0]);
     }
 
-    /// <summary>Alice owns both browns and lands on Brown1: the owned card with its house buttons.</summary>
-    static readonly string BrownSet = Start + Roll(1) + "click BuyPropertyButton\nwait 0.1\nclick EndTurnButton\nwait 3\n" + Roll(7) +
-        "click EndTurnButton\nwait 3\n" + Roll(2) + "click BuyPropertyButton\nwait 0.1\n";
-
     [Fact]
     public void Houses_are_bought_on_a_whole_set()
     {
-        var shows = Shows(Play(BrownSet + "show\nclick BuyHouseButton\nwait 0.1\nshow\nshow Brown1/Houses\n"));
+        var shows = Shows(Play(BrownSet + "show\n" + BuyHouse + "show\nshow Brown1/Houses\n"));
         Assert.Contains("Owned/HasSet/BuyHouseButton/Text: -$50", shows[0]);
         Assert.Contains("Owned/HasSet/Houses: Houses: 0", shows[0]);
         Assert.Contains("Owned/HasSet/Houses: Houses: 1", shows[1]);
@@ -154,7 +150,7 @@ public class JobTests
     [Fact]
     public void Landing_on_your_own_property_shows_it_owned()
     {
-        var shows = Shows(Play(Start + Roll(1) + "click BuyPropertyButton\nwait 0.1\nclick EndTurnButton\nwait 3\n" + Roll(7) + "click EndTurnButton\nwait 3\n" + Roll(40) + "show\n"));
+        var shows = Shows(Play(Start + Roll(1) + Buy + EndTurn + Roll(7) + EndTurn + Roll(40) + "show\n"));
         Assert.Contains("Owned/NoSet/Text: Owned by you", shows[0]);
         Assert.Contains("Piece of Alice: Brown0", shows[0]);
         Assert.DoesNotContain("Owes", shows[0]);
@@ -163,7 +159,7 @@ public class JobTests
     [Fact]
     public void Doubles_roll_again_until_the_third()
     {
-        var shows = Shows(Play(Start + "key X\nwait 1\nshow\nwait 2\nclick EndTurnButton\nwait 3\nkey X\nwait 1\nshow\nwait 2\nclick BuyPropertyButton\nwait 0.1\nclick EndTurnButton\nwait 3\n" +
+        var shows = Shows(Play(Start + "key X\nwait 1\nshow\nwait 2\nclick EndTurnButton\nwait 3\nkey X\nwait 1\nshow\nwait 2\n" + Buy + EndTurn +
             "key X\nwait 1\nshow\nwait 2\nclick BuyPropertyButton\nwait 0.1\nclick EndTurnButton\nwait 1.6\nshow\n"));
         Assert.Contains("Alice hit snake eyes!", shows[0]);
         Assert.Contains("PlayerCard1/PlayerMoneyText: $2500", shows[0]);
@@ -185,7 +181,7 @@ public class JobTests
     [Fact]
     public void Browsing_opens_the_other_cards_read_only()
     {
-        var shows = Shows(Play(Start + Roll(1) + "click BuyPropertyButton\nwait 0.1\nclick EndTurnButton\nwait 3\n" + Roll(3) +
+        var shows = Shows(Play(Start + Roll(1) + Buy + EndTurn + Roll(3) +
             "click BuyPropertyButton\nkey LeftArrow\nkey LeftArrow\nshow\nclick NextCardButton\nshow\nkey RightArrow\n" + Click("NextCardButton", 5) + "show\n"));
         Assert.Contains("ColorPanel/Name: Harvey Milk Blvd", shows[0]);
         Assert.Contains("OwnedJustLooking/Text: Owned by 0", shows[0]);
@@ -216,7 +212,7 @@ public class JobTests
     [Fact]
     public void Trade_moves_properties_and_money_when_accepted()
     {
-        var shows = Shows(Play(Start + Roll(1) + "click BuyPropertyButton\nwait 0.1\nclick EndTurnButton\nwait 3\n" + Roll(5) + "click BuyPropertyButton\nwait 0.1\n" +
+        var shows = Shows(Play(Start + Roll(1) + Buy + EndTurn + Roll(5) + Buy +
             "click TradeButton\nselect WithWhoDropdown Alice\nclick OtherPropertyInfo/Brown0\nclick YourPropertyInfo/Railroad0\nclick OtherPropertyInfo/Add10\n" +
             "click FinishOfferButton\nshow\nwait 0.1\nshow\nclick AcceptButton\nwait 0.1\nshow\nclick PlayerCard1/ViewAllBoxesButton\n" +
             "show PlayerCard1/Brown0\nshow PlayerCard1/Railroad0\n"));

@@ -6,8 +6,6 @@ using static Game;
 /// <summary>The rules the jobs rest on: rent, building, refusals, auctions and trades.</summary>
 public class RuleTests
 {
-    const string Buy = "click BuyPropertyButton\nwait 0.1\n", EndTurn = "click EndTurnButton\nwait 3\n", BuyHouse = "click BuyHouseButton\nwait 0.1\n";
-
     [Fact]
     public void Colour_rent_is_base_then_doubled_with_the_set_then_by_houses()
     {
@@ -30,9 +28,6 @@ public class RuleTests
         Assert.Contains("Popup(Clone)/Text: Bob Owes Alice 150\n", shows[1]);
         Assert.Contains("Popup(Clone)/Text: Bob Owes Alice 50\n", shows[2]);
     }
-
-    /// <summary>Alice owns both browns and stands on Brown1, her card open.</summary>
-    static readonly string BrownSet = Start + Roll(1) + Buy + EndTurn + Roll(7) + EndTurn + Roll(2) + Buy;
 
     [Fact]
     public void Building_stays_even_across_the_set_and_stops_at_five()
