@@ -50,7 +50,7 @@ namespace UnityEngine
             for (Type t = type; t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(Fields))
                 {
-                    if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized) continue;
+                    if (f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute))) continue;
                     if (!f.IsPublic && !f.IsDefined(typeof(SerializeField))) continue;
                     if (!Serializable(f.FieldType)) continue;
                     object value = Copy(f.GetValue(from), map);
