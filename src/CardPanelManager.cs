@@ -30,10 +30,6 @@ public class CardPanelManager : MonoBehaviour
 
     bool _isTurn;
 
-    bool _currIsOwned;
-    bool _currIsOwner;
-    bool _currPlayerLanded;
-
     static CardPanelManager instance;
 
     void Awake() {
@@ -100,10 +96,6 @@ public class CardPanelManager : MonoBehaviour
         bool isOwned = ownerServerId != -1;
         bool isOwner = isOwned && ownerServerId == GameManager2.GetCurrentPlayer().serverId.Value;
 
-        _currIsOwned = isOwned;
-        _currIsOwner = isOwner;
-        _currPlayerLanded = playerLanded;
-
         cardPanels[spot].Enable(isOwned, isOwner, playerLanded);
     }
 
@@ -114,7 +106,8 @@ public class CardPanelManager : MonoBehaviour
     }
     void EnableLastCardUI() {
         if (currentSpotPanel != -1) {
-            cardPanels[currentSpotPanel].Enable(_currIsOwned, _currIsOwner, _currPlayerLanded);
+            int ownerServerId = cardPanels[currentSpotPanel].property.ownerServerId.Value;
+            cardPanels[currentSpotPanel].Enable(ownerServerId != -1, ownerServerId != -1 && ownerServerId == GameManager2.GetCurrentPlayer().serverId.Value);
         }
     }
     public static void DisableLastCardUIStatic() {

@@ -436,16 +436,24 @@ public class TradeHudManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Swaps the sides for a counter: the original sender's properties fill the other panel and the
-    /// receiver's fill your panel, both from current ownership rather than from the offer.
+    /// Swaps the sides for a counter: the receiver becomes the sender of a fresh draft, so the original
+    /// sender's properties fill the other panel and the receiver's fill your panel, both from current
+    /// ownership rather than from the offer.
     /// </summary>
     public void OnCounterOfferButtonClicked()
     {
         sendingOfferGameObject.SetActive(true);
         receivingOfferGameObject.SetActive(false);
 
-        PopulatePropertyIconsPanel(_currentTradeOffer.sendPlayer);
-        PopulatePropertyIconsPanel(_currentTradeOffer.receivePlayer, true);
+        _currentTradeOfferPlayer = _currentTradeOffer.receivePlayer;
+        _currentTradeWantPlayer = _currentTradeOffer.sendPlayer;
+        _currentPropertyTradeOfferProperties = new List<Property>();
+        _currentPropertyTradeWantsProperties = new List<Property>();
+        _currentPropertyTradeOfferMoney = 0;
+        _currentPropertyTradeWantMoney = 0;
+
+        PopulatePropertyIconsPanel(_currentTradeWantPlayer);
+        PopulatePropertyIconsPanel(_currentTradeOfferPlayer, true);
     }
 
     /// <summary>

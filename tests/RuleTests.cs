@@ -93,4 +93,28 @@ public class RuleTests
         Assert.Equal("Railroad0 RGBA(0.000, 0.000, 0.000, 1.000)\n", shows[5]);
         Assert.Contains("SendingOffer/FinishOfferButton", shows[6]);
     }
+
+    [Fact]
+    public void Closing_the_trade_screen_neither_charges_nor_offers_the_landing_again()
+    {
+        const string tradeAndClose = "click TradeButton\nclick CloseTradeButton\nwait 0.1\nshow\n";
+        var shows = Shows(Play(Start + Roll(1) + Buy + tradeAndClose + EndTurn + Roll(1) + tradeAndClose));
+        Assert.DoesNotContain("BuyPropertyButton", shows[0]);
+        Assert.Contains("PlayerCard1/PlayerMoneyText: $1442\n", shows[1]);
+        Assert.Single(Regex.Matches(shows[1], "Bob Owes Alice 2"));
+    }
+
+    [Fact]
+    public void A_counter_offer_is_sent_by_the_one_who_counters_and_trades_what_it_says()
+    {
+        var shows = Shows(Play(Start + Roll(1) + Buy + EndTurn + Roll(5) + Buy + "click TradeButton\nselect WithWhoDropdown Alice\n" +
+            "click OtherPropertyInfo/Brown0\nclick YourPropertyInfo/Add10\nclick FinishOfferButton\nwait 0.1\nclick CounterButton\n" +
+            Click("YourPropertyInfo/Add100", 15) + "show YourPropertyInfo/CurrentAmountText\n" + Click("YourPropertyInfo/Remove100", 15) +
+            "click YourPropertyInfo/Brown0\nclick OtherPropertyInfo/Railroad0\nclick FinishOfferButton\nwait 0.1\nclick AcceptButton\nwait 0.1\nshow\n" +
+            "click PlayerCard1/ViewAllBoxesButton\nshow PlayerCard1/Brown0\nshow PlayerCard1/Railroad0\n"));
+        Assert.Equal("CurrentAmountText: $1440 RGBA(1.000, 1.000, 1.000, 1.000)\n", shows[0]);
+        Assert.Contains("PlayerCard1/PlayerMoneyText: $1440\n", shows[1]);
+        Assert.Equal("Brown0 RGBA(0.500, 1.000, 0.000, 1.000)\n", shows[2]);
+        Assert.Equal("Railroad0 RGBA(0.000, 0.000, 0.000, 1.000)\n", shows[3]);
+    }
 }
