@@ -92,7 +92,11 @@ public class CardPanelManager : MonoBehaviour
 
         currentSpotPanel = spot;
 
-        int ownerServerId = prop.ownerServerId.Value;
+        EnableCardPanel(spot, playerLanded);
+    }
+
+    void EnableCardPanel(int spot, bool playerLanded = false) {
+        int ownerServerId = cardPanels[spot].property.ownerServerId.Value;
         bool isOwned = ownerServerId != -1;
         bool isOwner = isOwned && ownerServerId == GameManager2.GetCurrentPlayer().serverId.Value;
 
@@ -106,8 +110,7 @@ public class CardPanelManager : MonoBehaviour
     }
     void EnableLastCardUI() {
         if (currentSpotPanel != -1) {
-            int ownerServerId = cardPanels[currentSpotPanel].property.ownerServerId.Value;
-            cardPanels[currentSpotPanel].Enable(ownerServerId != -1, ownerServerId != -1 && ownerServerId == GameManager2.GetCurrentPlayer().serverId.Value);
+            EnableCardPanel(currentSpotPanel);
         }
     }
     public static void DisableLastCardUIStatic() {
