@@ -16,6 +16,9 @@ static class Game
     /// <summary>Alice owns both browns and stands on Brown1, her card open (she rolled snake eyes on the way).</summary>
     public static readonly string BrownSet = Start + Roll(1) + Buy + EndTurn + Roll(7) + EndTurn + Roll(2) + Buy;
 
+    /// <summary>Alice owns Brown0 and Bob, who owns Railroad0, has the trade screen open with Alice.</summary>
+    public static readonly string BobTradesWithAlice = Start + Roll(1) + Buy + EndTurn + Roll(5) + Buy + "click TradeButton\nselect WithWhoDropdown Alice\n";
+
     static readonly string Example = FindExample();
 
     static string FindExample()

@@ -212,8 +212,8 @@ public class JobTests
     [Fact]
     public void Trade_moves_properties_and_money_when_accepted()
     {
-        var shows = Shows(Play(Start + Roll(1) + Buy + EndTurn + Roll(5) + Buy +
-            "click TradeButton\nselect WithWhoDropdown Alice\nclick OtherPropertyInfo/Brown0\nclick YourPropertyInfo/Railroad0\nclick OtherPropertyInfo/Add10\n" +
+        var shows = Shows(Play(BobTradesWithAlice +
+            "click OtherPropertyInfo/Brown0\nclick YourPropertyInfo/Railroad0\nclick OtherPropertyInfo/Add10\n" +
             "click FinishOfferButton\nshow\nwait 0.1\nshow\nclick AcceptButton\nwait 0.1\nshow\nclick PlayerCard1/ViewAllBoxesButton\n" +
             "show PlayerCard1/Brown0\nshow PlayerCard1/Railroad0\n"));
         Assert.DoesNotContain("TradeUi", shows[0]);

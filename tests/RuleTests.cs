@@ -77,7 +77,7 @@ public class RuleTests
     [Fact]
     public void Trade_money_stays_within_what_a_player_has_and_decline_or_counter_change_nothing()
     {
-        var shows = Shows(Play(Start + Roll(1) + Buy + EndTurn + Roll(5) + Buy + "click TradeButton\nselect WithWhoDropdown Alice\n" +
+        var shows = Shows(Play(BobTradesWithAlice +
             Click("YourPropertyInfo/Add100", 14) + "show YourPropertyInfo/CurrentAmountText\n" + Click("YourPropertyInfo/Remove100", 14) +
             "show YourPropertyInfo/CurrentAmountText\n" + Click("OtherPropertyInfo/Add100", 15) + "show OtherPropertyInfo/CurrentAmountText\n" +
             "click OtherPropertyInfo/Brown0\nclick FinishOfferButton\nwait 0.1\nclick DeclineButton\nwait 0.1\nshow\n" +
@@ -107,7 +107,7 @@ public class RuleTests
     [Fact]
     public void A_counter_offer_is_sent_by_the_one_who_counters_and_trades_what_it_says()
     {
-        var shows = Shows(Play(Start + Roll(1) + Buy + EndTurn + Roll(5) + Buy + "click TradeButton\nselect WithWhoDropdown Alice\n" +
+        var shows = Shows(Play(BobTradesWithAlice +
             "click OtherPropertyInfo/Brown0\nclick YourPropertyInfo/Add10\nclick FinishOfferButton\nwait 0.1\nclick CounterButton\n" +
             Click("YourPropertyInfo/Add100", 15) + "show YourPropertyInfo/CurrentAmountText\n" + Click("YourPropertyInfo/Remove100", 15) +
             "click YourPropertyInfo/Brown0\nclick OtherPropertyInfo/Railroad0\nclick FinishOfferButton\nwait 0.1\nclick AcceptButton\nwait 0.1\nshow\n" +
