@@ -100,7 +100,7 @@ public class Auction : NetworkBehaviour
         if (player.money.Value < _currentBuyIn)
         {
             _currentAuctionPlayerActive[_currentPlayerIndex] = false;
-            RoundRecursive();
+            HandleEndRound();
             return;
         }
 

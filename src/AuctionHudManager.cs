@@ -21,6 +21,15 @@ public class AuctionHudManager : MonoBehaviour
         Auction.BidChangedEvent += OnBidChanged;
     }
 
+    void OnDestroy()
+    {
+        Auction.AuctionStartedEvent -= OnAuctionStarted;
+        Auction.AuctionEndedEvent -= OnAuctionEnded;
+        Auction.AuctionTurnStartedTargetEvent -= OnTurnStarted;
+        Auction.AuctionTurnEndedTargetEvent -= OnTurnEnded;
+        Auction.BidChangedEvent -= OnBidChanged;
+    }
+
     void OnAuctionStarted(Player2 startPlayer, Property property)
     {
         _currentAuctionProperty = property;

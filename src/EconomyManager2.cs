@@ -43,7 +43,7 @@ public class EconomyManager2 : NetworkBehaviour
     [ServerRpc(RequireOwnership = false)]
     public void AttemptMakePurchaseServer(Player2 player, int amount)
     {
-        if (player.money.Value < amount)
+        if (amount < 0 || player.money.Value < amount)
         {
             NetworkedLocalUIEvents.InvokeHandleAttemptPurchaseEvent(player.Owner, false);
             return;
@@ -113,7 +113,7 @@ public class EconomyManager2 : NetworkBehaviour
     private void AttemptMakePropertyPurchaseAuctionServer(Player2 player, int amount, string propertyType, int propertyNumber)
     {
         Property property = PropertiesManager2.PropertiesDictionary[propertyType][propertyNumber];
-        if (player.money.Value < amount)
+        if (amount < 0 || player.money.Value < amount)
         {
             NetworkedLocalUIEvents.InvokeHandleAttemptPurchaseEvent(player.Owner, false);
             return;
@@ -133,7 +133,7 @@ public class EconomyManager2 : NetworkBehaviour
     [ServerRpc(RequireOwnership = false)]
     private void AttemptMakePlayerPaymentServer(Player2 fromPlayer, Player2 toPlayer, int amnt)
     {
-        if (fromPlayer.money.Value < amnt)
+        if (amnt < 0 || fromPlayer.money.Value < amnt)
         {
             NetworkedLocalUIEvents.InvokeHandleAttemptPurchaseEvent(fromPlayer.Owner, false);
             return;

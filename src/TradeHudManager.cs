@@ -55,6 +55,13 @@ public class TradeHudManager : MonoBehaviour
         NetworkedLocalUIEvents.DeclineTradeOfferEvent += OnTradeOfferFinished;
     }
 
+    void OnDestroy()
+    {
+        NetworkedLocalUIEvents.SendTradeOfferEvent -= OnTradeOfferReceived;
+        NetworkedLocalUIEvents.AcceptTradeOfferEvent -= OnTradeOfferFinished;
+        NetworkedLocalUIEvents.DeclineTradeOfferEvent -= OnTradeOfferFinished;
+    }
+
     public void OnTradeClicked()
     {
         EnableTradeManager();
@@ -69,6 +76,7 @@ public class TradeHudManager : MonoBehaviour
 
         _currentPropertyTradeOfferMoney = 0;
         _currentPropertyTradeWantMoney = 0;
+        yourMoneyAmount.text = otherMoneyAmount.text = "$" + 0;
 
         // The blank first option stands for no choice, and OnPlayerSelected returns early on an
         // empty name; players follow PlayerManager2.GetPlayers order.
@@ -451,6 +459,7 @@ public class TradeHudManager : MonoBehaviour
         _currentPropertyTradeWantsProperties = new List<Property>();
         _currentPropertyTradeOfferMoney = 0;
         _currentPropertyTradeWantMoney = 0;
+        yourMoneyAmount.text = otherMoneyAmount.text = "$" + 0;
 
         PopulatePropertyIconsPanel(_currentTradeWantPlayer);
         PopulatePropertyIconsPanel(_currentTradeOfferPlayer, true);

@@ -61,17 +61,19 @@ public class RuleTests
     }
 
     [Fact]
-    public void A_bidder_who_cannot_cover_the_bid_drops_out()
+    public void A_bidder_who_cannot_cover_the_bid_drops_out_and_the_last_one_in_wins()
     {
-        string bids = string.Concat(Enumerable.Repeat("click Bid100Button\nwait 0.1\n", 14)) + string.Concat(Enumerable.Repeat("click Bid10Button\nwait 0.1\n", 5));
-        var shows = Shows(Play(Start + Roll(1) + Buy + EndTurn + Roll(5) + "click AuctionButton\nwait 0.1\n" + bids + "show\nclick Bid1Button\nwait 0.1\nshow\n" +
+        string auction = Start + Roll(1) + Buy + EndTurn + Roll(5) + "click AuctionButton\nwait 0.1\n" + string.Concat(Enumerable.Repeat("click Bid100Button\nwait 0.1\n", 14));
+        var shows = Shows(Play(auction + string.Concat(Enumerable.Repeat("click Bid10Button\nwait 0.1\n", 5)) + "show\n" +
             "click PlayerCard0/ViewAllBoxesButton\nshow PlayerCard0/Railroad0\n"));
-        Assert.Contains("AuctionUi/BidAmountText: $1450\n", shows[0]);
-        Assert.Contains("AuctionTurnUi/Bid1Button", shows[0]);
-        Assert.DoesNotContain("AuctionUi", shows[1]);
-        Assert.Contains("PlayerCard0/PlayerMoneyText: $49\n", shows[1]);
-        Assert.Contains("PlayerCard1/PlayerMoneyText: $1440\n", shows[1]);
-        Assert.Contains("Railroad0 RGBA(0.000, 0.000, 0.000, 1.000)", shows[2]);
+        Assert.DoesNotContain("AuctionUi", shows[0]);
+        Assert.Contains("PlayerCard0/PlayerMoneyText: $50\n", shows[0]);
+        Assert.Contains("PlayerCard1/PlayerMoneyText: $1440\n", shows[0]);
+        Assert.Contains("Railroad0 RGBA(0.000, 0.000, 0.000, 1.000)", shows[1]);
+        // Alice bids $1510, beyond her own money: Bob drops out, she is the last one in and her purchase is refused.
+        shows = Shows(Play(auction + "click Bid10Button\nwait 0.1\nclick Bid100Button\nwait 0.1\nshow\n"));
+        Assert.DoesNotContain("AuctionUi", shows[0]);
+        Assert.Contains("PlayerCard1/PlayerMoneyText: $1440\n", shows[0]);
     }
 
     [Fact]

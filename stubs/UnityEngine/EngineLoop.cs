@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's player loop: scenes, Awake and Update messages, coroutines,
+// Stand-in for the Unity engine's player loop: scenes, Awake, Update and OnDestroy messages, coroutines,
 // simulated time, key presses and delayed destruction. The example drives it frame by frame.
 using System;
 using System.Collections;
@@ -170,6 +170,7 @@ namespace UnityEngine
             if (obj is null || obj.destroyed) return;
             if (obj is Component c && !(c is Transform))
             {
+                if (c.awoken) Send(c, "OnDestroy");
                 c.destroyed = true;
                 c.go.components.Remove(c);
                 return;
@@ -178,7 +179,11 @@ namespace UnityEngine
             foreach (Transform child in new List<Transform>(go.transform.children)) DestroyNow(child.gameObject);
             go.transform.parent = null;
             go.destroyed = true;
-            foreach (Component comp in go.components) comp.destroyed = true;
+            foreach (Component comp in go.components)
+            {
+                if (comp.awoken) Send(comp, "OnDestroy");
+                comp.destroyed = true;
+            }
             objects.Remove(go);
         }
     }
