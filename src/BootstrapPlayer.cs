@@ -11,7 +11,7 @@ public class BootstrapPlayer : NetworkBehaviour
 
     public override void Awake()
     {
-        instance = this;
+        base.Awake();
     }
 
     public virtual void InitBootstrapPlayer()

@@ -28,7 +28,7 @@ public class ConsoleScript : MonoBehaviour
 		if (!_canUseConsoleScript)
 			return;
 
-		if (Input.GetKeyDown(KeyCode.Tilde))
+		if (Input.GetKeyDown(KeyCode.BackQuote))
 		{
 			ToggleConsole(!isOpened);
 		}
@@ -70,7 +70,12 @@ public class ConsoleScript : MonoBehaviour
 	public Action<List<string>> RollCmd;
 	void OnRollCmd(List<string> wordsList)
 	{
-		NetworkedLocalUIEvents.InvokeHandleForceRollEvent(int.Parse(wordsList[1]));
+		if (wordsList.Count < 2 || !int.TryParse(wordsList[1], out int amnt))
+		{
+			Error($"Command {wordsList[0]} needs a number.");
+			return;
+		}
+		NetworkedLocalUIEvents.InvokeHandleForceRollEvent(amnt);
 	}
 
 	Dictionary<string, Action<List<string>>> commandsDictionary;

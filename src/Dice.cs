@@ -57,7 +57,7 @@ public class Dice : NetworkBehaviour
         if (!Physics.Raycast(transform.position + rayhorizontal, -rayhorizontal, out RaycastHit hit, rayhorizontal.magnitude + 2, DiceScript.DiceLayerMask))
         {
             Debug.Log("Dice side could not be found. Found nothing");
-            return Random.Range(1, 12);
+            return Random.Range(1, 7);
         }
         if (!hit.collider.TryGetComponent(out DiceSide ds))
         {
@@ -67,6 +67,6 @@ public class Dice : NetworkBehaviour
         {
             return ds.GetSide();
         }
-        return Random.Range(1, 12);
+        return Random.Range(1, 7);
     }
 }

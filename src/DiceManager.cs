@@ -77,7 +77,7 @@ public class DiceManager : NetworkBehaviour
     GameObject CreateDice(Vector3 spawnOffset)
     {
         GameObject dice = Instantiate(diceTemplate);
-        dice.transform.position = gameManager.boardPlane.transform.position;
+        dice.transform.position = gameManager.boardPlane.transform.position + spawnOffset;
 
         InstanceFinder.ServerManager.Spawn(dice);
 
@@ -145,12 +145,12 @@ public class DiceManager : NetworkBehaviour
             }
             else {
                 Debug.Log("Could not find dice side. Found: " + hit.collider.name);
-                return GameMath.Range(1, 12);
+                return GameMath.Range(1, 7);
             }
         }
         else {
             Debug.Log("Could not find dice side. Found nothing.");
-            return GameMath.Range(1, 12);
+            return GameMath.Range(1, 7);
         }   
     }
 

@@ -209,7 +209,7 @@ public class GameManager : NetworkBehaviour
     {
         PropertyManagementUI.SetCanClickStatic(_Players[_currentPlayerTurn.Value].Owner, false);
         PropertyManagementUI.Disable();
-        NewRound();
+        if (IsServerInitialized) NewRound();
     }
     #endregion
 

@@ -97,6 +97,7 @@ public class GameManager2 : NetworkBehaviour
 
     public override void Awake()
     {
+        base.Awake();
         instance = this;
         
         BoardPlane = boardPlane;
@@ -106,6 +107,13 @@ public class GameManager2 : NetworkBehaviour
         NetworkedLocalUIEvents.HandleRollEvent += HandleWantPlayerRollServer;
         NetworkedLocalUIEvents.HandleForceRollEvent += HandleForcePlayerRoll;
         NetworkedLocalUIEvents.HandleEndTurnEvent += HandleEndTurn;
+    }
+
+    void OnDestroy()
+    {
+        NetworkedLocalUIEvents.HandleRollEvent -= HandleWantPlayerRollServer;
+        NetworkedLocalUIEvents.HandleForceRollEvent -= HandleForcePlayerRoll;
+        NetworkedLocalUIEvents.HandleEndTurnEvent -= HandleEndTurn;
     }
 
     IEnumerator TempStartAfterSec(float sec)
@@ -205,6 +213,7 @@ public class GameManager2 : NetworkBehaviour
 
         if(_currPlayer.bankrupt.Value == true)
         {
+            _currentPlayerRollsAgain = false;
             InitNewCurrentTurnPlayer();
             return;
         }

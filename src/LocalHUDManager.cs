@@ -22,6 +22,14 @@ public class LocalHUDManager : MonoBehaviour
 		NetworkedLocalUIEvents.PlayerPropertyOwnershipEvent += OnPlayerOwnsProperty;
 	}
 
+	private void OnDestroy()
+	{
+		PlayerManager2.PlayerInitializedServer -= InitOwnPlayerCard;
+		GameManager2.OnGameStarted -= OnGameStarted;
+
+		NetworkedLocalUIEvents.PlayerPropertyOwnershipEvent -= OnPlayerOwnsProperty;
+	}
+
 	GameObject InitPlayerCard(int transformIndex, Player2 player)
 	{
 		Transform card = playerCardsContainer.GetChild(transformIndex);

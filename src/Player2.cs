@@ -69,6 +69,8 @@ public class Player2 : NetworkBehaviour
         SubscribeToServerEvents();
     }
 
+    void OnDestroy() => PlayerManager2.PlayerInitializedServer -= OnPlayerInitializedServer;
+
     private float _lastInitTime = 0;
 
     void Update()

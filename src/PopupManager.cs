@@ -25,6 +25,10 @@ public class PopupManager : MonoBehaviour
         InitDefaultVars();
     }
 
+    void OnDestroy() {
+        NetworkedLocalUIEvents.SpawnPopupEvent -= Popup;
+    }
+
     void InitDefaultVars() {
         defaultPopupDefaultColor = defaultPopup.GetComponent<Image>().color;
         defaultPopupTextDefaultColor = defaultPopup.GetComponentInChildren<TMP_Text>().color;

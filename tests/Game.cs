@@ -45,7 +45,7 @@ static class Game
     }
 
     /// <summary>The console's forced roll of the current player, then time for the move and its landing.</summary>
-    public static string Roll(int spots, double wait = 0) => $"key Tilde\ntype ConsoleInput forceRoll {spots}\nkey Tilde\nwait {(wait > 0 ? wait : 0.3 * spots + 0.5 * (spots / 10 + 1) + 2)}\n";
+    public static string Roll(int spots, double wait = 0) => $"key BackQuote\ntype ConsoleInput forceRoll {spots}\nkey BackQuote\nwait {(wait > 0 ? wait : 0.3 * spots + 0.5 * (spots / 10 + 1) + 2)}\n";
 
     /// <summary>Clicks a button a number of times.</summary>
     public static string Click(string path, int times = 1) => string.Concat(Enumerable.Repeat("click " + path + "\n", times));

@@ -47,7 +47,7 @@ public class JobTests
     {
         string output = Play(Start + "hold RollButton 0.5\nwait 10\nshow\n");
         int spots = int.Parse(Regex.Match(output, @"Got (\d+) Spots from dice!").Groups[1].Value);
-        Assert.InRange(spots, 2, 22);
+        Assert.InRange(spots, 2, 12);
         Assert.Contains("Piece of Alice: " + Board[spots], Shows(output)[0]);
     }
 
@@ -55,7 +55,7 @@ public class JobTests
     public void Forced_rolls_by_key_and_console()
     {
         string output = Play(Start + "key X\nwait 3\nclick EndTurnButton\nwait 3\nkey X\nwait 3\n" + Buy + EndTurn +
-            "key Tilde\ntype ConsoleInput forceRoll 1\ntype ConsoleInput jump 3\nkey Tilde\nwait 4\nshow\ntype ConsoleInput forceRoll 3\n");
+            "key BackQuote\ntype ConsoleInput forceRoll 1\ntype ConsoleInput jump 3\nkey BackQuote\nwait 4\nshow\ntype ConsoleInput forceRoll 3\n");
         Assert.Contains("Got 2 Spots from dice!\n", output);
         Assert.Contains("Got 4 Spots from dice!\n", output);
         Assert.Contains("Error: Command jump does not exist.", output);
@@ -248,7 +248,7 @@ public class JobTests
     [Fact]
     public void Board_labels_and_the_camera_follow_the_game()
     {
-        var shows = Shows(Play(Start + "show Properties/Brown0\nshow Main Camera\nkey Tilde\ntype ConsoleInput forceRoll 5\nkey Tilde\nwait 1.2\nshow Main Camera\n"));
+        var shows = Shows(Play(Start + "show Properties/Brown0\nshow Main Camera\nkey BackQuote\ntype ConsoleInput forceRoll 5\nkey BackQuote\nwait 1.2\nshow Main Camera\n"));
         Assert.Contains("Label: Harvey Milk Blvd", shows[0]);
         Assert.Contains("Main Camera at (0.00, 25.00, 0.00)", shows[1]);
         Assert.Matches(@"Main Camera at \(\d+\.\d\d, 1\d\.\d\d, -[45]\d\.\d\d\)", shows[2]);

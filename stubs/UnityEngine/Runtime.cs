@@ -10,7 +10,7 @@ namespace UnityEngine
         public static float deltaTime => EngineLoop.FrameTime;
     }
 
-    public enum KeyCode { X, LeftArrow, RightArrow, Tilde }
+    public enum KeyCode { X, LeftArrow, RightArrow, BackQuote }
 
     public static class Input
     {
