@@ -23,6 +23,7 @@ public class BootstrapNetworkManager : NetworkBehaviour
 
     public override void Awake()
     {
+        base.Awake();
         instance = this;
     }
 

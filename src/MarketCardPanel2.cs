@@ -14,6 +14,11 @@ public class MarketCardPanel2 : CardPanel2
         NetworkedLocalUIEvents.HandleAttemptPurchaseEvent += HandleAttemptPurchaseEvent;
     }
 
+    private void OnDestroy()
+    {
+        NetworkedLocalUIEvents.HandleAttemptPurchaseEvent -= HandleAttemptPurchaseEvent;
+    }
+
     public override void Enable(bool isOwned, bool isOwner, bool playerLanded=false)
     {
         base.Enable(isOwned, isOwner, playerLanded);

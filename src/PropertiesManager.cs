@@ -11,9 +11,9 @@ public class PropertiesManager : NetworkBehaviour
     public PropertiesManagerProperties PropertiesScriptableObject;
     private static PropertiesManager instance = null;
 
-    public readonly SyncList<Player> _ownedUtilities = new SyncList<Player>();
+    public readonly SyncList<Player> _ownedUtilities = new SyncList<Player>() { null, null };
 
-    public readonly SyncList<Player> _ownedRailroads = new SyncList<Player>();
+    public readonly SyncList<Player> _ownedRailroads = new SyncList<Player>() { null, null, null, null };
 
     public readonly SyncDictionary<PropertyColor, List<Player>> _ownedColorUtilities = new SyncDictionary<PropertyColor, List<Player>>()
     {
@@ -72,6 +72,7 @@ public class PropertiesManager : NetworkBehaviour
     }
     public override void Awake()
     {
+        base.Awake();
         instance = this;
     }
 
@@ -106,6 +107,7 @@ public class PropertiesManager : NetworkBehaviour
             default:
                 PropertyColor _propertyType = instance.ToEnum<PropertyColor>(propertyType);
                 instance._ownedColorUtilities[_propertyType][propertyNumber] = player;
+                instance._ownedColorUtilities.Dirty(_propertyType);
                 break;
         }
     }

@@ -57,6 +57,7 @@ public class PropertiesManager2 : NetworkBehaviour
 		#endregion
 
 		//	Useful for other scripts
+		PropertiesArray = new List<Property>();
 		foreach (KeyValuePair<string, List<Property>> pair in PropertiesDictionary)
 			foreach (Property prop in pair.Value)
 				PropertiesArray.Add(prop);
@@ -137,7 +138,7 @@ public class PropertiesManager2 : NetworkBehaviour
 		}
 
 		if (type == "Utility")
-			return 150;
+			return GameManager2.GetLastDiceRollAmount() * DiceLandedMultipliers[DoesPlayerOwnPropertySet(PlayerManager2.GetPlayerFromServerId(property.ownerServerId.Value), "Utility") ? 1 : 0];
 
 		ColorProperty colProp = property as ColorProperty;
 		bool isSet = true;

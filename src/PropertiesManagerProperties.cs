@@ -266,7 +266,7 @@ public class PropertiesManagerProperties : ScriptableObject
             propertyColor = PropertiesManager.PropertyColor.Red,
             basePrice = 240,
             housePrice = 150,
-            playerLandedPricePayedPerHouse = new List<int> { 10, 300, 750, 925, 1100 },
+            playerLandedPricePayedPerHouse = new List<int> { 100, 300, 750, 925, 1100 },
             playerLandedPriceSite = 20,
             playerLandedPriceSiteSet = 40
         }
@@ -378,14 +378,14 @@ public class PropertiesManagerProperties : ScriptableObject
         public int taxAmount;
         public PropertiesManager.TaxType taxType;
 
-        public new PropertiesManager.PropertyType propertyType = PropertiesManager.PropertyType.Tax;
+        public TTaxPropertyInfo() { propertyType = PropertiesManager.PropertyType.Tax; }
     }
 
     public class TUtilityPropertyInfo : PropertyInfo
     {
         public int basePrice = 150;
 
-        public new PropertiesManager.PropertyType propertyType = PropertiesManager.PropertyType.Utility;
+        public TUtilityPropertyInfo() { propertyType = PropertiesManager.PropertyType.Utility; }
     }
 
     public class TRailroadPropertyInfo : PropertyInfo
@@ -394,8 +394,6 @@ public class PropertiesManagerProperties : ScriptableObject
 
 
         public List<int> playerLandedPricePayedPerRailroad;
-
-        public new PropertiesManager.PropertyType propertyType;
 
         public TRailroadPropertyInfo()
         {
@@ -420,8 +418,6 @@ public class PropertiesManagerProperties : ScriptableObject
         public int playerLandedPriceSite;
         public int playerLandedPriceSiteSet;
 
-
-        public new PropertiesManager.PropertyType propertyType;
 
         public PropertiesManager.PropertyColor propertyColor;
     }

@@ -16,17 +16,22 @@ public class RuleTests
         Assert.Contains("Popup(Clone)/Text: Bob Owes Alice 2\n", shows[0]);
         Assert.Contains("Popup(Clone)/Text: Bob Owes Alice 8\n", shows[1]);
         Assert.Contains("Popup(Clone)/Text: Bob Owes Alice 10\n", shows[2]);
+        // Alice builds one house on Red2, the third red; Bob lands there.
+        shows = Shows(Play(Start + Roll(21) + Buy + EndTurn + Roll(7) + EndTurn + Roll(2) + Buy + EndTurn + Roll(1) + Buy + BuyHouse + EndTurn + Roll(17) + "show\n"));
+        Assert.Contains("Popup(Clone)/Text: Bob Owes Alice 100\n", shows[0]);
     }
 
     [Fact]
-    public void Railroad_rent_grows_with_the_count_and_utilities_charge_150()
+    public void Railroad_rent_grows_with_the_count_and_utility_rent_is_the_roll_times_4_or_10_with_both()
     {
         var shows = Shows(Play(Start + Roll(5) + Buy + EndTurn + Roll(5) + "show\n" + EndTurn +
             Roll(7) + Buy + EndTurn + Roll(7) + "show\n" + EndTurn +
-            Roll(3) + Buy + EndTurn + Roll(3) + "show\n"));
+            Roll(3) + Buy + EndTurn + Roll(3) + "show\n" + EndTurn +
+            Roll(13) + Buy + EndTurn + Roll(13) + "show\n"));
         Assert.Contains("Popup(Clone)/Text: Bob Owes Alice 25\n", shows[0]);
-        Assert.Contains("Popup(Clone)/Text: Bob Owes Alice 150\n", shows[1]);
+        Assert.Contains("Popup(Clone)/Text: Bob Owes Alice 28\n", shows[1]);
         Assert.Contains("Popup(Clone)/Text: Bob Owes Alice 50\n", shows[2]);
+        Assert.Contains("Popup(Clone)/Text: Bob Owes Alice 130\n", shows[3]);
     }
 
     [Fact]

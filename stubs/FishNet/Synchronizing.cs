@@ -30,5 +30,9 @@ namespace FishNet.Object.Synchronizing
 
     public class SyncList<T> : List<T> { }
 
-    public class SyncDictionary<TKey, TValue> : Dictionary<TKey, TValue> { }
+    public class SyncDictionary<TKey, TValue> : Dictionary<TKey, TValue>
+    {
+        /// <summary>Marks a value changed in place for sending; every seat already holds it here.</summary>
+        public void Dirty(TKey key) { }
+    }
 }
