@@ -111,9 +111,9 @@ public class DiceManager : NetworkBehaviour
         dice2.transform.position = diceSpawnBase2;
         
         Vector3 diceRotationalForce = new Vector3(
-            (float) GameMath.RandomAbsRange(1, 45),
-            (float) GameMath.RandomAbsRange(1, 45),
-            (float) GameMath.RandomAbsRange(1, 45));
+            GameMath.RandomAbsRange(1, 45),
+            GameMath.RandomAbsRange(1, 45),
+            GameMath.RandomAbsRange(1, 45));
         
         diceRotationalForce *= GameMath.Range(2, 4) * .1f;
 

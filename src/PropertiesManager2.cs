@@ -127,13 +127,13 @@ public class PropertiesManager2 : NetworkBehaviour
 			switch (AmountOfRailroadsPlayerOwns(PlayerManager2.GetPlayerFromServerId(property.ownerServerId.Value)))
 			{
 				case 1:
-					return 25;
+					return RailroadLandedPrices[0];
 				case 2:
-					return 50;
+					return RailroadLandedPrices[1];
 				case 3:
-					return 100;
+					return RailroadLandedPrices[2];
 				default:
-					return 200;
+					return RailroadLandedPrices[3];
 			}
 		}
 
@@ -145,7 +145,7 @@ public class PropertiesManager2 : NetworkBehaviour
 		int houseAmount = colProp.houses.Value;
 
 		foreach (Property prop in PropertiesDictionary[colProp.PropertyColor])
-			if (((ColorProperty)prop).ownerServerId.Value != colProp.ownerServerId.Value)
+			if (prop.ownerServerId.Value != colProp.ownerServerId.Value)
 			{
 				isSet = false;
 				break;

@@ -95,7 +95,7 @@ public class PropertiesUI : MonoBehaviour
                 rollUiObject.SetActive(false);
             } else if (Input.GetKeyDown(KeyCode.X)) {
                 forceRollCounter++;
-                if (forceRollCounter >= 2) {
+                if (forceRollCounter >= forceRollArr.Length) {
                     forceRollCounter = 0;
                 }
                 _rollButtonHeld = false;
