@@ -147,8 +147,8 @@ public class Auction : NetworkBehaviour
         if (auctionOver)
         {
             Debug.Log(winner);
-            var (st, nm) = PropertiesManager2.GetPropertyNameAndNumber(currProperty.transform.name);
-            EconomyManager2.AttemptMakePropertyPurchaseAuction(winner, _currentBuyIn, st, nm);
+            var (propertyType, propertyNumber) = PropertiesManager2.GetPropertyNameAndNumber(currProperty.transform.name);
+            EconomyManager2.AttemptMakePropertyPurchaseAuction(winner, _currentBuyIn, propertyType, propertyNumber);
             EndAuction();
         }
         else

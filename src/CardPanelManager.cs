@@ -81,10 +81,10 @@ public class CardPanelManager : MonoBehaviour
         CardPanelsGameObject.SetActive(true);
         panelsContainerTransform.gameObject.SetActive(true);
 
-        Transform go = GameManager2.PropertiesGameObjectsContainer.transform.GetChild(spot);
+        Transform spotTransform = GameManager2.PropertiesGameObjectsContainer.transform.GetChild(spot);
 
-        if (!go.TryGetComponent<Property>(out Property prop)) {
-            Debug.Log("couldnt find property " + go.ToString());
+        if (!spotTransform.TryGetComponent<Property>(out Property prop)) {
+            Debug.Log("couldnt find property " + spotTransform.ToString());
             return;
         }
 

@@ -33,7 +33,7 @@ public class ColorCardPanel2 : MarketCardPanel2
         base.SetOwned(hasSet);
         ownedObject.transform.Find("HasSet").gameObject.SetActive(hasSet);
         ownedObject.transform.Find("NoSet").gameObject.SetActive(!hasSet);
-        if (property.propertyType == "Color" & hasSet)
+        if (property.propertyType == "Color" && hasSet)
         {
             UpdateHousesText();
         }

@@ -11,7 +11,6 @@ using System.Net.NetworkInformation;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Pixelplacement;
 using UnityEngine.SceneManagement;
 
 public class GameManager2 : NetworkBehaviour
@@ -254,11 +253,11 @@ public class GameManager2 : NetworkBehaviour
 
     void InitRollCam(float length)
     {
-        Vector3 x = BoardPlane.transform.position + GameManager2Constants._rollCameraOffsetFromBoard;
-        Quaternion xx = Quaternion.LookRotation(-(x - BoardPlane.transform.position));
+        Vector3 cameraPosition = BoardPlane.transform.position + GameManager2Constants._rollCameraOffsetFromBoard;
+        Quaternion cameraRotation = Quaternion.LookRotation(-(cameraPosition - BoardPlane.transform.position));
 
-        Pixelplacement.Tween.Position(Camera.main.transform, x, length);
-        Pixelplacement.Tween.Rotation(Camera.main.transform, xx, length);
+        Pixelplacement.Tween.Position(Camera.main.transform, cameraPosition, length);
+        Pixelplacement.Tween.Rotation(Camera.main.transform, cameraRotation, length);
     }
 
     void DeInitOldTurnPlayer(int oldPlayerId)
@@ -476,10 +475,9 @@ public class GameManager2 : NetworkBehaviour
                 break;
             case "Tax":
                 {
-                    int d = int.Parse(property.transform.name[property.transform.name.Length - 1].ToString());
-                    int ownerId = GetCurrentPlayer().serverId.Value;
+                    int taxNumber = int.Parse(property.transform.name[property.transform.name.Length - 1].ToString());
 
-                    int taxAmount = _amountOwedTaxes[d];
+                    int taxAmount = _amountOwedTaxes[taxNumber];
 
                     NetworkedLocalUIEvents.InvokeSpawnPopupEventAllPlayers(property.displayName + " - " + GetCurrentPlayer().steamDisplayName.Value + " owes $" + taxAmount, 2);
 

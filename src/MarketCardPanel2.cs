@@ -110,8 +110,8 @@ public class MarketCardPanel2 : CardPanel2
         currPurchaseType = "Property";
         string fullPropName = property.transform.name;
         string propName = fullPropName.Substring(0, fullPropName.Length - 1);
-        int num = int.Parse(fullPropName[fullPropName.Length - 1].ToString());
-        EconomyManager2.AttemptMakePropertyPurchase(GameManager2.GetCurrentPlayer(), propName, num);
+        int propertyNumber = int.Parse(fullPropName[fullPropName.Length - 1].ToString());
+        EconomyManager2.AttemptMakePropertyPurchase(GameManager2.GetCurrentPlayer(), propName, propertyNumber);
         
 
 
@@ -122,7 +122,7 @@ public class MarketCardPanel2 : CardPanel2
         currPurchaseType = "House";
         string fullPropName = this.property.transform.name;
         string propName = fullPropName.Substring(0, fullPropName.Length - 1);
-        int num = int.Parse(fullPropName[fullPropName.Length - 1].ToString());
+        int propertyNumber = int.Parse(fullPropName[fullPropName.Length - 1].ToString());
         var property = this.property as ColorProperty;
 
 
@@ -144,7 +144,7 @@ public class MarketCardPanel2 : CardPanel2
         }
 
 
-        EconomyManager2.AttemptHousePurchase(currentPlayer, propName, num);
+        EconomyManager2.AttemptHousePurchase(currentPlayer, propName, propertyNumber);
     }
 
     public void HandleAttemptPurchaseEvent(bool result)

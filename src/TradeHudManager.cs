@@ -469,7 +469,7 @@ public class TradeHudManager : MonoBehaviour
     /// Runs for both AcceptTradeOfferEvent and DeclineTradeOfferEvent; the offer argument is not
     /// read.
     /// </summary>
-    public void OnTradeOfferFinished(Trading.TradeOffer a)
+    public void OnTradeOfferFinished(Trading.TradeOffer offer)
     {
         _currentTradeOffer = null;
         DisableTradeManager();
