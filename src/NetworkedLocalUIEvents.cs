@@ -8,7 +8,7 @@ public class NetworkedLocalUIEvents : NetworkBehaviour
 {
     public static Action EnableRollEvent;
     public static Action EnableWaitForEndTurnEvent;
-    public static Action<int> EnablePropertyCardFromTransformEvent;
+    public static Action<int> EnablePropertyCardFromPropertySpotEvent;
     public static Action<bool> HandleAttemptPurchaseEvent;
     public static Action<string, float> SpawnPopupEvent;
     public static Action<Player2, Property> PlayerPropertyOwnershipEvent;
@@ -95,13 +95,13 @@ public class NetworkedLocalUIEvents : NetworkBehaviour
     [ServerRpc(RequireOwnership = false)]
     public void InvokeEnablePropertyCardFromPropertySpotServer(NetworkConnection conn, int spot)
     {
-       InvokeEnablePropertyCardFromTransformTarget(conn, spot);
+       InvokeEnablePropertyCardFromPropertySpotTarget(conn, spot);
     }
 
     [TargetRpc]
-    void InvokeEnablePropertyCardFromTransformTarget(NetworkConnection conn, int spot)
+    void InvokeEnablePropertyCardFromPropertySpotTarget(NetworkConnection conn, int spot)
     {
-        EnablePropertyCardFromTransformEvent?.Invoke(spot);
+        EnablePropertyCardFromPropertySpotEvent?.Invoke(spot);
     }
 
     public static void InvokeWaitForEndTurnEvent(NetworkConnection conn)

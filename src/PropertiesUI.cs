@@ -56,7 +56,7 @@ public class PropertiesUI : MonoBehaviour
 
         NetworkedLocalUIEvents.EnableWaitForEndTurnEvent += EnableWaitForEndTurn;
         NetworkedLocalUIEvents.EnableRollEvent += EnableRoll;
-        NetworkedLocalUIEvents.EnablePropertyCardFromTransformEvent += EnablePropertyCardFromTransform;
+        NetworkedLocalUIEvents.EnablePropertyCardFromPropertySpotEvent += EnablePropertyCardFromPropertySpot;
 
         rollProgBackgroundTransform = rollUiObject.transform.Find("RollProgress").gameObject.GetComponent<RectTransform>();
         rollProgTransform = rollProgBackgroundTransform.transform.GetChild(0).gameObject.GetComponent<RectTransform>();
@@ -126,7 +126,7 @@ public class PropertiesUI : MonoBehaviour
         toggleEnabledButton.GetComponentInChildren<TMP_Text>().text = txt;
     }
 
-    public void EnablePropertyCardFromTransform(int spot) {
+    public void EnablePropertyCardFromPropertySpot(int spot) {
         cardPanelManager.StartTurn(spot);
         _toggled = true;
         mainUiObject.SetActive(true);
