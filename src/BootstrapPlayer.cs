@@ -16,8 +16,8 @@ public class BootstrapPlayer : NetworkBehaviour
 
     public virtual void InitBootstrapPlayer()
     {
-        SetSteamDisplayName(SteamFriends.GetPersonaName().ToString());
-        MainMenuManager.AddSelfToList(this, SteamFriends.GetPersonaName().ToString());
+        SetSteamDisplayName(SteamFriends.GetPersonaName());
+        MainMenuManager.AddSelfToList(this, SteamFriends.GetPersonaName());
     }
 
     public override void OnStartClient()

@@ -35,17 +35,15 @@ public class ColorCardPanel : CardPanel
 
         playerOwnsSet = GameManager.PlayerOwnsPropertySet(currentPlayer, currentInfo.propertyColor);
 
-        var _property = currentProperty;
-        var _info = currentInfo;
-        var _prices = _info.playerLandedPricePayedPerHouse;
+        var _prices = currentInfo.playerLandedPricePayedPerHouse;
 
-        SetPropertyNameText(_info.displayName);
-        colorImage.color = PropertyManagementUI.PropertyColors[_info.propertyColor];
-        SetTextPrice("Rent", _info.playerLandedPriceSite);
-        SetTextPrice("RentWithSet", _info.playerLandedPriceSiteSet);
-        SetTextPrice("House_Price", _info.housePrice, "each");
-        SetTextPrice("Hotel_Price", _info.housePrice, "each");
-        SetTextPrice("Mortgage_Price", Mathf.RoundToInt(_info.basePrice * 0.8f));
+        SetPropertyNameText(currentInfo.displayName);
+        colorImage.color = PropertyManagementUI.PropertyColors[currentInfo.propertyColor];
+        SetTextPrice("Rent", currentInfo.playerLandedPriceSite);
+        SetTextPrice("RentWithSet", currentInfo.playerLandedPriceSiteSet);
+        SetTextPrice("House_Price", currentInfo.housePrice, "each");
+        SetTextPrice("Hotel_Price", currentInfo.housePrice, "each");
+        SetTextPrice("Mortgage_Price", Mathf.RoundToInt(currentInfo.basePrice * 0.8f));
         SetTextPrice("Hotel_0", _prices[4]);
 
         for (int i = 0; i < 4; i++)
@@ -55,9 +53,9 @@ public class ColorCardPanel : CardPanel
         }
 
 
-        if (_property.ownerServerId != -1)
+        if (currentProperty.ownerServerId != -1)
         {
-            EnableOwnedPanel(_property.ownerServerId);
+            EnableOwnedPanel(currentProperty.ownerServerId);
             return;
         }
 
