@@ -121,10 +121,10 @@ public class LocalHUDManager : MonoBehaviour
 
 		for (int i = 0; i < playerCards.Count; i++)
 		{
-			Player2 pplayer = gameObjectPlayerCardPlayers[i];
+			Player2 cardPlayer = gameObjectPlayerCardPlayers[i];
 			var cardImage = playerCards[i].transform.Find("PlayerPropertiesPanel").GetChild(0).GetChild(0).Find(type + "ColumnPanel").GetChild(relativeIndex).gameObject;
 
-			if (player == pplayer)
+			if (player == cardPlayer)
 			{
 				cardImage.GetComponent<Image>().color = tileColor;
 				continue;

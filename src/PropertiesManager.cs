@@ -185,19 +185,19 @@ public class PropertiesManager : NetworkBehaviour
         {
             propertyName = propertyTransform.name.Remove(propertyTransform.name.Length - 1);
         }
-        List<PropertiesManagerProperties.PropertyInfo> lp;
+        List<PropertiesManagerProperties.PropertyInfo> propertyInfos;
         int number;
         if (getPropertyNumber)
         {
             number = short.Parse(Regex.Match(propertyTransform.name, @"\d+").Value);
-            lp = PropertiesScriptableObject.GetPropertyInfoList(propertyName);
+            propertyInfos = PropertiesScriptableObject.GetPropertyInfoList(propertyName);
         }
         else
         {
-            lp = PropertiesScriptableObject.GetPropertyInfoList(propertyName);
+            propertyInfos = PropertiesScriptableObject.GetPropertyInfoList(propertyName);
             number = 0;
         }
-        prop.propertyInfo = lp[number];
+        prop.propertyInfo = propertyInfos[number];
     }
 
     void InitCProperties()

@@ -90,9 +90,9 @@ public class TestBootstrapNetworkManager : NetworkBehaviour
     public static void ChangeNetworkScene(string sceneName, string[] scenesToClose)
     {
         instance.CloseScenes(scenesToClose);
-        SceneLoadData sld = new SceneLoadData(sceneName);
+        SceneLoadData data = new SceneLoadData(sceneName);
         NetworkConnection[] conns = instance.ServerManager.Clients.Values.ToArray();
-        instance.SceneManager.LoadConnectionScenes(conns, sld);
+        instance.SceneManager.LoadConnectionScenes(conns, data);
     }
 
     public static void StartGameAfter(string defaultSceneName, string[] scenesToClose, float delayTime)
